@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Box broken by a call rather than by contact; with no collider passed, the distance check is
+/// skipped.
+/// </summary>
+public class AutoDestroyBox : DestroyBox
+{
+    // 自动播放动画延迟
+    //------------------------------------------
+    [Header("自动碎裂延迟")]
+    [SerializeField] protected float _delay;
+    //------------------------------------------
+
+    #region 自制功能
+    public void TriggerAutoDestroyBox()
+    {
+        StartDestroy();
+    }
+    #endregion
+}
