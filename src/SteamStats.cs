@@ -1,6 +1,13 @@
 using UnityEngine;
 using Steamworks;
 
+public enum EStatTypes
+{
+    STAT_INT = 0,
+    STAT_FLOAT = 1,
+    STAT_AVGRATE = 2,
+}
+
 public class Stat_t
 {
     public int m_ID;

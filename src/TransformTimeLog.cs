@@ -1,0 +1,6 @@
+public class TransformTimeLog : BaseTimeLog
+{
+    protected virtual void Awake()
+    {
+    }
+}
