@@ -8,8 +8,12 @@ public class InflammableBox : DestroyIceBox
 {
     protected override bool CanDestroy(Collider2D collider)
     {
-        // Breaks only on a corpse in the FIRE_RUN state. Chained calls pass a null collider, so
-        // reading it here fails for them.
+        // Breaks only on a corpse in the FIRE_RUN state. Chained calls pass a null collider and
+        // break like any chained box.
+        if (!collider)
+        {
+            return base.CanDestroy(collider);
+        }
         Corpse corpse = collider.GetComponent<Corpse>();
         if(corpse &&(corpse.Get_corpsesState()==Corpse.CorpseState.FIRE_RUN))
         {
