@@ -36,7 +36,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sets a serialized field by name, private ones too, as a scene file does.</summary>
-        public static T Set<T>(this T target, string field, object value) where T : Object
+        public static T Set<T>(this T target, string field, object value) where T : class
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
             {
@@ -109,6 +109,8 @@ namespace UnityEngine
             Time.frameCount = 0;
             Time.timeScale = 1;
             activeScene = "";
+            inFrame = false;
+            pendingLoad = null;
         }
         #endregion
 

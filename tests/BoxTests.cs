@@ -176,14 +176,6 @@ public class BoxTests : LevelTest
         Assert.False(cold.isStartDestroy);
     }
 
-    private static Corpse MakeCorpse(Vector2 position, Corpse.CorpseState state)
-    {
-        GameObject corpse = Toucher("Corpse", position);
-        Corpse component = corpse.AddComponent<Corpse>().Set("_corpsesState", state);
-        component.rigidbody2D = corpse.GetComponent<Rigidbody2D>();
-        return component;
-    }
-
     [Fact]
     public void A_broken_shadow_box_keeps_its_sprite_in_the_shadow_material_and_plays_only_its_sound()
     {

@@ -41,4 +41,21 @@ public abstract class LevelTest : IDisposable
         Level.Collider(toucher, new Vector2(0.1f, 0.1f));
         return toucher;
     }
+
+    protected static Corpse MakeCorpse(Vector2 position, Corpse.CorpseState state)
+    {
+        GameObject corpse = Toucher("Corpse", position);
+        Corpse component = corpse.AddComponent<Corpse>().Set("_corpsesState", state);
+        component.rigidbody2D = corpse.GetComponent<Rigidbody2D>();
+        return component;
+    }
+
+    protected static void RunUntil(Func<bool> condition)
+    {
+        for (int i = 0; i < 500 && !condition(); i++)
+        {
+            Engine.Frame();
+        }
+        Assert.True(condition());
+    }
 }

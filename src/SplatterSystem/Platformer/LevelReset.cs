@@ -23,7 +23,9 @@ public class LevelReset : MonoBehaviour
         if (manualReset || autoReset)                                   // when it's time to reset the level
         {   // reload the level:    
             // Recreates every object in the scene; only objects kept with DontDestroyOnLoad
-            // survive.
+            // survive. The ice boxes' shared list is emptied first, so a chain in the reloaded
+            // level walks only that level's boxes.
+            DestroyIceBox.ClearAutoDestroyIceBox();
             SceneManager.LoadScene(SceneManager.GetActiveScene().name);
         }
     }
