@@ -301,10 +301,7 @@ namespace UnityEngine
             {
                 CopyFields(pair.Key, pair.Value, copies);
             }
-            if (!building)
-            {
-                copies.Values.OfType<Component>().ToList().ForEach(Wake);
-            }
+            copies.Values.OfType<Component>().ToList().ForEach(Wake);
             return (T)copies[original];
         }
 

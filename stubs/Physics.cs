@@ -17,8 +17,6 @@ namespace UnityEngine
         public PhysicsMaterial2D sharedMaterial;
         Vector2 force;
 
-        public void AddForce(Vector2 force) => this.force += force;
-
         public void AddForceAtPosition(Vector2 force, Vector2 position) => this.force += force;
 
         internal void Step()

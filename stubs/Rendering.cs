@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => properties[name] = value;
 
-        public Color GetColor(string name) => (Color)properties[name];
-
         public float GetFloat(string name) => (float)properties[name];
     }
 
