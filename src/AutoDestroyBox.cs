@@ -1,8 +1,9 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Box broken by a call rather than by contact; with no collider passed, the distance check is
-/// skipped.
+/// Box broken by a call rather than by contact, _delay seconds after it; with no collider passed,
+/// the distance check is skipped.
 /// </summary>
 public class AutoDestroyBox : DestroyBox
 {
@@ -15,6 +16,12 @@ public class AutoDestroyBox : DestroyBox
     #region 自制功能
     public void TriggerAutoDestroyBox()
     {
+        StartCoroutine(DelayDestroy());
+    }
+
+    private IEnumerator DelayDestroy()
+    {
+        yield return new WaitForSeconds(_delay);
         StartDestroy();
     }
     #endregion

@@ -61,11 +61,10 @@ public class Bezier : MonoBehaviour
 
     private void DrawCurve()
     {
-        // Samples t from 0 up to but not including 1, so the last control point itself is never
-        // drawn; with 100 segments the final t is 0.99.
+        // Samples t from 0 to 1 inclusive, so the line ends on the last control point.
         for (int i = 0; i < _segmentNum; i++)
         {
-            float t = (float)i / (float)_segmentNum;
+            float t = (float)i / (float)(_segmentNum - 1);
             Vector2 pos = new Vector2();
             if (_controlPoints.Count == 3)
             {

@@ -82,6 +82,14 @@ public class BoxEffect : MonoBehaviour
     {
     }
 
+    private void OnDestroy()
+    {
+        if(isShader)
+        {
+            Destroy(material);
+        }
+    }
+
     [ContextMenu("Play")]
     public void PlayEffect()
     {

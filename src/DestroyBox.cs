@@ -252,11 +252,10 @@ public class DestroyBox : Box
             if (!_pri)
                 return;
         }
-        // Removes the first match scanning from the end, which is either this box or an entry
-        // named "Scene", and then stops.
+        // Removes the last entry of this box, scanning from the end, and then stops.
         for (int i = _pri.StandOnObject.Count - 1; i >= 0; i--)
         {
-            if (_pri.StandOnObject[i].name == "Scene" || _pri.StandOnObject[i] == gameObject)
+            if (_pri.StandOnObject[i] == gameObject)
             {
                 _pri.StandOnObject.RemoveAt(i);
                 break;

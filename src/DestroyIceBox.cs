@@ -116,10 +116,11 @@ public class DestroyIceBox : DestroyBox
             var y = 0.0f;
             x = Mathf.Abs(targetPos.x - transform.position.x);
             y = Mathf.Abs(targetPos.y - transform.position.y);
-            // && binds tighter than ||, so the name check only guards the first box shape. The
-            // area is a cross of two boxes: with 0.65 and 0.2 an offset of 0.65 by 0.45 or 0.45 by
-            // 0.65 qualifies, so direct neighbours chain and diagonal ones do not.
-            if (iceBox.gameObject.name != gameObject.name && x <= _chainDestroyDistance && y <= _chainDestroyDistance - _chainDestroyDistanceOffset ||
+            // && binds tighter than ||, so the self check only guards the first box shape; this box
+            // has already started to break, so the second shape skips it too. The area is a cross of
+            // two boxes: with 0.65 and 0.2 an offset of 0.65 by 0.45 or 0.45 by 0.65 qualifies, so
+            // direct neighbours chain and diagonal ones do not.
+            if (iceBox != this && x <= _chainDestroyDistance && y <= _chainDestroyDistance - _chainDestroyDistanceOffset ||
                  x <= _chainDestroyDistance - _chainDestroyDistanceOffset && y <= _chainDestroyDistance)
             {
                 if (!iceBox.isChecked &&

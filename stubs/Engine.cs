@@ -153,6 +153,7 @@ namespace UnityEngine
             if (target is GameObject gameObject)
             {
                 gameObject.transform.children.ToList().ForEach(child => Kill(child.owner));
+                gameObject.components.OfType<MonoBehaviour>().Where(b => b.awake).ToList().ForEach(b => Send(b, "OnDestroy"));
                 gameObject.transform.parentTransform?.children.Remove(gameObject.transform);
                 gameObject.components.ForEach(component => component.destroyed = true);
                 objects.Remove(gameObject);

@@ -93,12 +93,14 @@ public class BoxTests : LevelTest
         Load(() =>
         {
             Systems();
-            box = Box<AutoDestroyBox>("Box", Vector2.zero).Set("_destroyTime", 0.2f);
+            box = Box<AutoDestroyBox>("Box", Vector2.zero).Set("_destroyTime", 0.2f).Set("_delay", 0.2f);
         });
         Engine.Run(20);
         Assert.False(box.isStartDestroy);
         box.TriggerAutoDestroyBox();
-        Engine.Run(12);
+        Engine.Run(9);
+        Assert.False(box.isStartDestroy);
+        Engine.Run(15);
         Assert.True(box.isDestroyed);
     }
 

@@ -11,7 +11,7 @@ public class JobTests : LevelTest
     {
         GameObject curve = Make("Curve", Vector2.zero);
         LineRenderer line = curve.AddComponent<LineRenderer>();
-        curve.AddComponent<Bezier>().Set("_segmentNum", 2)
+        curve.AddComponent<Bezier>().Set("_segmentNum", 3)
             .Set("_controlPoints", points.Select(point => Make("Point", point).transform).ToList());
         return line;
     }
@@ -27,7 +27,7 @@ public class JobTests : LevelTest
             five = Curve(new Vector2(0, 0), new Vector2(1, 0), new Vector2(2, 4), new Vector2(3, 0), new Vector2(4, 0));
         });
         Engine.Frame();
-        Assert.Equal(2, three.positionCount);
+        Assert.Equal(3, three.positionCount);
         Assert.Equal(new Vector3(1, 1, 0), three.GetPosition(1));
         Assert.Equal(new Vector3(1.5f, 2.25f, 0), four.GetPosition(1));
         Assert.Equal(new Vector3(2, 1.5f, 0), five.GetPosition(1));
