@@ -64,7 +64,7 @@ public class Bezier : MonoBehaviour
         // Samples t from 0 to 1 inclusive, so the line ends on the last control point.
         for (int i = 0; i < _segmentNum; i++)
         {
-            float t = (float)i / (float)(_segmentNum - 1);
+            float t = (float)i / (_segmentNum - 1);
             Vector2 pos = new Vector2();
             if (_controlPoints.Count == 3)
             {

@@ -182,7 +182,7 @@ public class Spear : TransformTimeLog
     private void OnCollisionEnter2D(Collision2D collision2D)
     {
         // True only when the collided object's layer bit is set in _whatIsWall.
-        if (((1 << collision2D.gameObject.layer) & (int)_whatIsWall) == 1 << collision2D.gameObject.layer)
+        if (((1 << collision2D.gameObject.layer) & _whatIsWall) == 1 << collision2D.gameObject.layer)
         {
             ThroughIntoWall(collision2D);
         }

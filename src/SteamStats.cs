@@ -131,7 +131,7 @@ class SteamStats : MonoBehaviour
                 Debug.Log("StoreStats - some failed to validate");
                 // Some values were rejected, so a successful receive is faked to read Steam's
                 // current values back over the local ones.
-                UserStatsReceived_t userStatsReceivedT = new UserStatsReceived_t() { m_eResult = EResult.k_EResultOK, m_nGameID = (ulong) m_iAppID };
+                UserStatsReceived_t userStatsReceivedT = new UserStatsReceived_t() { m_eResult = EResult.k_EResultOK, m_nGameID = m_iAppID };
                 OnUserStatsReceived(userStatsReceivedT);
             } else
             {
