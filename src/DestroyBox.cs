@@ -115,11 +115,7 @@ public class DestroyBox : Box
             // so the timer and the animation end together.
             if (animator.GetCurrentAnimatorStateInfo(0).IsName("DestroyBox"))
             {
-                float tempTime = animator.GetCurrentAnimatorStateInfo(0).length;
-                if (_destroyTime != tempTime)
-                {
-                    _destroyTime = tempTime;
-                }
+                _destroyTime = animator.GetCurrentAnimatorStateInfo(0).length;
             }
             if (isDestroyed == false)
             {

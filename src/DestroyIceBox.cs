@@ -110,12 +110,8 @@ public class DestroyIceBox : DestroyBox
         foreach (var iceBox in AIceBoxes)
         {
             Vector2 targetPos = iceBox.gameObject.transform.position;
-            // 半径
-            float dis = Vector2.Distance(targetPos, transform.position);
-            var x = 0.0f;
-            var y = 0.0f;
-            x = Mathf.Abs(targetPos.x - transform.position.x);
-            y = Mathf.Abs(targetPos.y - transform.position.y);
+            float x = Mathf.Abs(targetPos.x - transform.position.x);
+            float y = Mathf.Abs(targetPos.y - transform.position.y);
             // && binds tighter than ||, so the self check only guards the first box shape; this box
             // has already started to break, so the second shape skips it too. The area is a cross of
             // two boxes: with 0.65 and 0.2 an offset of 0.65 by 0.45 or 0.45 by 0.65 qualifies, so
