@@ -123,9 +123,9 @@ public class BoxEffect : MonoBehaviour
         while((hideCount-1)*hideSpeed<=maxLength)
         {
             // Light length falls from 0.5 to 0 and is held at 0 so it never goes negative.
-            if(hideCount*hideSpeed<=0.5f)
+            if(hideCount*hideSpeed<=maxLength)
             {
-                material.SetFloat("_LightLength", 0.5f - hideCount * hideSpeed);
+                material.SetFloat("_LightLength", maxLength - hideCount * hideSpeed);
             }
             else
             {

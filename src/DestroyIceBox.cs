@@ -24,7 +24,7 @@ public class DestroyIceBox : DestroyBox
 
     // 冰块联锁配置
     //---------------------------------------
-    [SerializeField] protected float _chainDestroyDistance = 0.65f;       // 破坏距离
+    [SerializeField] protected float _chainDestroyDistance = BOX_SIZE;       // 破坏距离
     [SerializeField] protected float _chainDestroyDistanceOffset = 0.2f;        // 偏移量
     [SerializeField]
     [Tooltip("冰块碎裂时播放音效类型（勾选：冰块 不勾选： 玻璃）")]
