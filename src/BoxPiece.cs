@@ -61,12 +61,12 @@ public class BoxPiece : MonoBehaviour
     {
         for (int i = 0; i < transform.childCount; i++)
         {
-            SmallBoxPiece temp = transform.GetChild(i).GetComponent<SmallBoxPiece>();
-            if (temp)
+            SmallBoxPiece smallBoxPiece = transform.GetChild(i).GetComponent<SmallBoxPiece>();
+            if (smallBoxPiece)
             {
                 // Pieces get their lifetime in Awake, which runs during Instantiate and so before
                 // any FixedUpdate.
-                temp.Init(_destroyDelay);
+                smallBoxPiece.Init(_destroyDelay);
             }
         }
     }

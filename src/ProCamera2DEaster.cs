@@ -34,7 +34,7 @@ public class ProCamera2DEaster : MonoBehaviour
     private int BigCount = 0;
     private int LittleCount = 0;
 
-    private int time = 0;
+    private int _bigEasterTriggerCount = 0;
 
     /// <summary>
     /// Each digit names one key, mapped by the switch in RecordBig and RecordLittle. BigCount and
@@ -46,8 +46,8 @@ public class ProCamera2DEaster : MonoBehaviour
     private GameObject _proCamera2DTriggerZoomPrefab;
     private ProCamera2DZoomToFitTargets _proCamera2DZoomToFitTargets;
     private GameObject _proCamera2DTriggerZoom;
-    private GameObject _tempTarget;
-    private ArrayList _tempTargets;
+    private GameObject _followTarget;
+    private ArrayList _followTargets;
     private bool _startDeathEffect = false;
     private float _deathEffectTimer;
 
@@ -97,7 +97,7 @@ public class ProCamera2DEaster : MonoBehaviour
             // Zoom-to-fit starts disabled and is switched on only for MULTI following.
             _proCamera2DZoomToFitTargets.enabled = false;
         }
-        _tempTargets = new ArrayList();
+        _followTargets = new ArrayList();
     }
     void Update()
     {
@@ -105,7 +105,7 @@ public class ProCamera2DEaster : MonoBehaviour
         // resets the count to 0.
         if (BigCount == BigKeyQueue.Length)
         {
-            time++;
+            _bigEasterTriggerCount++;
             GetBigEaster();
         }
         else
@@ -148,13 +148,13 @@ public class ProCamera2DEaster : MonoBehaviour
                     return;
                 }
                 ProCamera2D.Instance.AddCameraTarget(target.transform, 1, 1, 0, Vector2.zero);
-                _tempTarget = target;
+                _followTarget = target;
                 if (_proCamera2DZoomToFitTargets)
                 {
                     _proCamera2DZoomToFitTargets.enabled = false;
                 }
                 break;
-            // In MULTI the target is only kept in _tempTargets, which EndDeathEffect re-adds to
+            // In MULTI the target is only kept in _followTargets, which EndDeathEffect re-adds to
             // ProCamera2D, and zoom-to-fit frames the targets.
             case followFunctionType.MULTI:
                 if (ProCamera2D.Instance.GetCameraTarget(target.transform) != null)
@@ -162,7 +162,7 @@ public class ProCamera2DEaster : MonoBehaviour
                     //已经在监控表中了
                     return;
                 }
-                _tempTargets.Add(target);
+                _followTargets.Add(target);
                 if (_proCamera2DZoomToFitTargets)
                 {
                     _proCamera2DZoomToFitTargets.enabled = true;
@@ -218,9 +218,9 @@ public class ProCamera2DEaster : MonoBehaviour
     private void GetBigEaster()
     {
         //得到大彩蛋，所有人变身
-        Prisoner[] temp = FindObjectsOfType<Prisoner>();
+        Prisoner[] prisoners = FindObjectsOfType<Prisoner>();
         BigCount = 0;
-        foreach (Prisoner prisoner in temp)
+        foreach (Prisoner prisoner in prisoners)
         {
             // Scales compound with each trigger, so a scale of 1 becomes 3, then 9.
             prisoner.transform.localScale *= 3;
@@ -269,16 +269,16 @@ public class ProCamera2DEaster : MonoBehaviour
     private void GetLittleEaster()
     {
         //得到小彩蛋，所有人变身
-        Prisoner[] temp = FindObjectsOfType<Prisoner>();
+        Prisoner[] prisoners = FindObjectsOfType<Prisoner>();
         LittleCount = 0;
-        foreach (Prisoner prisoner in temp)
+        foreach (Prisoner prisoner in prisoners)
         {
             // A scale of 1 becomes about 0.588 after one trigger and about 0.346 after two.
             prisoner.transform.localScale /= 1.7f;
         }
     }
 
-    public void StartDeathEffect(GameObject tempTarget)
+    public void StartDeathEffect(GameObject target)
     {
         if (_deathEffect)
         {
@@ -291,20 +291,20 @@ public class ProCamera2DEaster : MonoBehaviour
             }
             // During the effect the camera follows only the dying target.
             ProCamera2D.Instance.RemoveAllCameraTargets(0f);
-            ProCamera2D.Instance.AddCameraTarget(tempTarget.transform);
+            ProCamera2D.Instance.AddCameraTarget(target.transform);
             // The zoom trigger is created once, then moved to each new death position.
             if (_proCamera2DTriggerZoom == null)
             {
                 //在某个位置产生缩放触发器
-                _proCamera2DTriggerZoom = Instantiate(_proCamera2DTriggerZoomPrefab, tempTarget.transform.position, Quaternion.identity);
-                ProCamera2DTriggerZoom temp = _proCamera2DTriggerZoom.GetComponent<ProCamera2DTriggerZoom>();
-                temp.TargetZoom = _deathTargetSize;
-                temp.ZoomSmoothness = _deathZoomSmoothness;
-                temp.ResetSizeSmoothness = _deathResetSmoothness;
+                _proCamera2DTriggerZoom = Instantiate(_proCamera2DTriggerZoomPrefab, target.transform.position, Quaternion.identity);
+                ProCamera2DTriggerZoom triggerZoom = _proCamera2DTriggerZoom.GetComponent<ProCamera2DTriggerZoom>();
+                triggerZoom.TargetZoom = _deathTargetSize;
+                triggerZoom.ZoomSmoothness = _deathZoomSmoothness;
+                triggerZoom.ResetSizeSmoothness = _deathResetSmoothness;
             }
             else
             {
-                _proCamera2DTriggerZoom.transform.position = tempTarget.transform.position;
+                _proCamera2DTriggerZoom.transform.position = target.transform.position;
             }
 
             _startDeathEffect = true;
@@ -340,12 +340,12 @@ public class ProCamera2DEaster : MonoBehaviour
                 switch (_followFunctionType)
                 {
                     case followFunctionType.SINGLE:
-                        ProCamera2D.Instance.AddCameraTarget(_tempTarget.transform);
+                        ProCamera2D.Instance.AddCameraTarget(_followTarget.transform);
                         break;
                     case followFunctionType.MULTI:
-                        for (int i = 0; i < _tempTargets.Count; i++)
+                        for (int i = 0; i < _followTargets.Count; i++)
                         {
-                            ProCamera2D.Instance.AddCameraTarget(((GameObject)_tempTargets[i]).transform);
+                            ProCamera2D.Instance.AddCameraTarget(((GameObject)_followTargets[i]).transform);
                         }
                         break;
                 }
