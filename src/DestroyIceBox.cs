@@ -12,7 +12,7 @@ public class DestroyIceBox : DestroyBox
     /// Shared across every ice box in the scene; entries are only removed by
     /// ClearAutoDestroyIceBox, so it must be called when the scene changes.
     /// </summary>
-    private static List<DestroyIceBox> AIceBoxes = new List<DestroyIceBox>();
+    private static List<DestroyIceBox> allIceBoxes = new List<DestroyIceBox>();
 
     [Header("冰块属性")]
     // 被联锁销毁的时候 冰块破坏延迟时间
@@ -51,7 +51,7 @@ public class DestroyIceBox : DestroyBox
     protected override void InitVariable()
     {
         base.InitVariable();
-        AIceBoxes.Add(this);
+        allIceBoxes.Add(this);
     }
 
     protected override void InitEvent()
@@ -107,7 +107,7 @@ public class DestroyIceBox : DestroyBox
     protected virtual void StartDestroyOtherIce()
     {
         // 链锁破坏方块组
-        foreach (var iceBox in AIceBoxes)
+        foreach (var iceBox in allIceBoxes)
         {
             Vector2 targetPos = iceBox.gameObject.transform.position;
             float x = Mathf.Abs(targetPos.x - transform.position.x);
@@ -153,6 +153,6 @@ public class DestroyIceBox : DestroyBox
 
     public static void ClearAutoDestroyIceBox()
     {
-        AIceBoxes.Clear();
+        allIceBoxes.Clear();
     }
 }

@@ -191,11 +191,11 @@ public class Spear : TransformTimeLog
             Corpse corpse = collision2D.gameObject.GetComponent<Corpse>();
             if (corpse!=null)
             {
-                CollsionWithCorpse(corpse);
+                CollisionWithCorpse(corpse);
             }
         }
     }
-    private void CollsionWithCorpse(Corpse corpse)
+    private void CollisionWithCorpse(Corpse corpse)
     {
         // A corpse already connected to a slider joint is skipped, so each corpse gets exactly one
         // joint pair.
